@@ -1,0 +1,7 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace RepetierServerConnector
+{
+	public delegate void RServerCallback(JObject request, JToken response);
+}
