@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
+using System.Windows.Forms;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using RepetierHostExtender.interfaces;
+using RepetierHostExtender.utils;
 using WebSocketSharp;
 
 namespace RepetierServerConnector
@@ -52,7 +55,7 @@ namespace RepetierServerConnector
         {
             SendRequest("listExternalCommands", new JObject(), (request, data) => RSExternalCommand.Update((JArray)data));
             SendRequest("getPrinterConfig", new JObject(), HandlePrinterConfig);
-            SendRequest("listModels", new JObject(), RSInfo.UpdateModels);
+            SendRequest("listModels", new JObject(), HandleModels);
         }
 
         private void HandlePrinterConfig(JObject request, JToken data)
@@ -65,6 +68,16 @@ namespace RepetierServerConnector
                 list.Add(extruder);
             }
             extruders = list;
+        }
+
+        private void HandleModels(JObject request, JToken models)
+        {
+            ToolStripMenuItem menu = new ToolStripMenuItem(Trans.T("L_MODEL_INFO"));
+            foreach (JObject model in models)
+            {
+                menu.DropDownItems.Add((string)model["name"]).Click += (sender, e) => RSInfo.ShowModel(model);
+            }
+            Trans.host.GetMenuFolder(MenuFolder.RepetierTools).DropDownItems.Add(menu);
         }
 
         private void HandleMessage(object sender, MessageEventArgs e)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
-using RepetierHostExtender.interfaces;
 using RepetierHostExtender.utils;
 
 namespace RepetierServerConnector
@@ -10,7 +9,6 @@ namespace RepetierServerConnector
     public class RSInfo : Form
     {
         public static RSInfo form;
-        private static ToolStripMenuItem modelsMenu;
         public List<FilamentPrice> prices;
         private List<ExtruderLine> lines = new List<ExtruderLine>();
         private TableLayoutPanel panel;
@@ -34,20 +32,6 @@ namespace RepetierServerConnector
                 panel.Controls.Add(new Label { Text = Trans.T(heads[column]), AutoSize = true }, column, 0);
             }
             Controls.Add(panel);
-        }
-
-        public static void UpdateModels(JObject request, JToken models)
-        {
-            if (modelsMenu == null)
-            {
-                modelsMenu = new ToolStripMenuItem(Trans.T("L_MODEL_INFO"));
-                Trans.host.GetMenuFolder(MenuFolder.RepetierTools).DropDownItems.Add(modelsMenu);
-            }
-            modelsMenu.DropDownItems.Clear();
-            foreach (JObject model in models)
-            {
-                modelsMenu.DropDownItems.Add((string)model["name"]).Click += (sender, e) => ShowModel(model);
-            }
         }
 
         public static void ShowModel(JObject model)
