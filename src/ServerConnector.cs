@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json.Linq;
@@ -12,7 +13,7 @@ namespace RepetierServerConnector
 
         public void Initialize(IHost host)
         {
-            string file = Path.Combine(Path.GetDirectoryName(typeof(ServerConnector).Assembly.Location), "RepetierServerConnector.json");
+            string file = Path.Combine(Path.GetDirectoryName(new Uri(typeof(ServerConnector).Assembly.CodeBase).LocalPath), "RepetierServerConnector.json");
             JObject settings = JObject.Parse(File.ReadAllText(file));
             prices = settings["prices"].ToObject<List<FilamentPrice>>();
             RSConnector = new RSConnector((string)settings["url"], (string)settings["printer"]);

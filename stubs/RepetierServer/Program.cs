@@ -14,8 +14,7 @@ namespace RepetierServer
 {
     public class Socket : WebSocketBehavior
     {
-        private static JObject data = JObject.Parse(File.ReadAllText(Path.Combine(
-            Path.GetDirectoryName(typeof(Socket).Assembly.Location), "RepetierServer.json")));
+        private static JObject data = JObject.Parse(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RepetierServer.json")));
 
         protected override void OnMessage(MessageEventArgs e)
         {
