@@ -18,9 +18,9 @@ namespace RepetierServerConnector
             this.prices = prices;
             Text = name;
             AutoSize = true;
+            AutoSizeMode = AutoSizeMode.GrowAndShrink;
             panel = new TableLayoutPanel
             {
-                Dock = DockStyle.Fill,
                 AutoSize = true,
                 ColumnCount = 6,
                 RowCount = 1
