@@ -60,14 +60,12 @@ namespace RepetierServerConnector
 
         private void HandlePrinterConfig(JObject request, JToken data)
         {
-            List<RSPrinterConfigExtruder> list = new List<RSPrinterConfigExtruder>();
             foreach (JObject entry in data["extruders"])
             {
                 RSPrinterConfigExtruder extruder = new RSPrinterConfigExtruder();
                 extruder.ParseJSON(entry);
-                list.Add(extruder);
+                extruders.Add(extruder);
             }
-            extruders = list;
         }
 
         private void HandleModels(JObject request, JToken models)
