@@ -37,11 +37,10 @@ namespace RepetierServerConnector
         }
         public void HandleClick(object sender,EventArgs args)
         {
-            RSExternalCommand cmd = (RSExternalCommand)((ToolStripMenuItem)sender).Tag;
-            if(cmd.confirm.Length!=0)
+            if(confirm.Length!=0)
                 if(MessageBox.Show(confirm,Trans.T("L_SECURITY_QUESTION"), MessageBoxButtons.YesNo,MessageBoxIcon.Question)==DialogResult.No) return;
             JObject j = new JObject();
-            j["id"] = cmd.id;
+            j["id"] = id;
             ServerConnector.RSConnector.SendRequest("runExternalCommand", j, null);
         }
         public static void Update(JArray jlist)
