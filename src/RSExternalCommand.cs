@@ -1,7 +1,6 @@
 using RepetierHostExtender.utils;
 using System;
 using System.Collections.Generic;
-using WebSocketSharp;
 using Newtonsoft.Json.Linq;
 using System.Windows.Forms;
 

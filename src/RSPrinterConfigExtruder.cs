@@ -1,10 +1,4 @@
-using System.IO.Pipes;
-using System.Security.Policy;
-using System.Windows.Forms;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using RepetierHostExtender;
-using WebSocketSharp;
 
 namespace RepetierServerConnector
 {
